@@ -215,4 +215,22 @@ namespace ZenreZo.Droid
             return true;
         }
     };
+
+    /// <summary>
+    /// One node of BList: a jump from one cell to another, the jumping peg's ordinal and the
+    /// ordinal of the peg sent to the parking ring. The opening removal has jumpPeg 0.
+    /// </summary>
+    public class Move
+    {
+        public int from, to, jumpPeg, parkPeg;
+        public Move Next;
+
+        public Move(int from, int to, int jumpPeg, int parkPeg)
+        {
+            this.from = from;
+            this.to = to;
+            this.jumpPeg = jumpPeg;
+            this.parkPeg = parkPeg;
+        }
+    };
 };

@@ -23,7 +23,7 @@ namespace ZenreZo.Droid
         public static int pegWidth;
         
         public static BList _undo = new BList();
-        static readonly BList _redo = new BList();
+        public static readonly BList _redo = new BList();
 
         public static string aText;
 
@@ -33,8 +33,8 @@ namespace ZenreZo.Droid
         public static View myView;
         public static float _viewX;
         public static float _viewY;
-        static bool undoOn = false;
-        static bool redoOn = false;
+        public static bool undoOn = false;
+        public static bool redoOn = false;
         static bool restartOn = true;
         static bool menuOn = true;
 
@@ -282,7 +282,7 @@ namespace ZenreZo.Droid
         /// Draws the board, pegs, parking ring and buttons, and runs the game on touch. Game state
         /// lives in statics of the outer activity so it outlives a recreated view.
         /// </summary>
-        private class GameView : View
+        public class GameView : View
         {
             readonly Paint mPaint;
             readonly Paint tPaint;
