@@ -1652,6 +1652,7 @@ namespace ZenreZo.Droid
                 restartOn = true;
                 menuOn = true;
                 aText = PegSolnls.GetString(30, PegSolnls.curLanguage);
+                Invalidate();
             }
         }
     }

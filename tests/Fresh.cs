@@ -30,11 +30,18 @@ namespace PegSolitaire.Tests
                 return false;
             }
             MethodBase test = new StackFrame(1).GetMethod();
-            Type type = new AppContext().LoadFromAssemblyPath(typeof(Fresh).Assembly.Location).GetType(test.DeclaringType.FullName);
+            Run(test.DeclaringType, test.Name);
+            return true;
+        }
+
+        /// <summary>Runs a method of the tests in an app loaded anew, as when the phone starts the app again.</summary>
+        public static void Run(Type type, string method, params object[] args)
+        {
+            Type fresh = new AppContext().LoadFromAssemblyPath(typeof(Fresh).Assembly.Location).GetType(type.FullName);
             SynchronizationContext saved = SynchronizationContext.Current;
             try
             {
-                type.GetMethod(test.Name).Invoke(Activator.CreateInstance(type), null);
+                fresh.GetMethod(method).Invoke(Activator.CreateInstance(fresh), args);
             }
             catch (TargetInvocationException e)
             {
@@ -44,7 +51,6 @@ namespace PegSolitaire.Tests
             {
                 SynchronizationContext.SetSynchronizationContext(saved);
             }
-            return true;
         }
 
         class AppContext : AssemblyLoadContext

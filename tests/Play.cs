@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Android.Graphics;
 using Android.StandIn;
 using ZenreZo.Droid;
@@ -12,9 +13,15 @@ namespace PegSolitaire.Tests
     {
         public static readonly List<string> Shown = new List<string>();
 
-        public static string Start(int width = 1080, int height = 1920, string culture = "en-US", string data = null)
+        /// <summary>Starts the app; preferences, if given, are the entries of its preferences file.</summary>
+        public static string Start(int width = 1080, int height = 1920, string culture = "en-US", string data = null, string preferences = null)
         {
             data ??= Directory.CreateTempSubdirectory("pegsolitaire").FullName;
+            if (preferences != null)
+            {
+                Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
+                File.WriteAllText(PreferencesFile(data), "<map><boolean name=\"firstRun\" value=\"false\" />" + preferences + "</map>");
+            }
             CultureInfo.CurrentUICulture = new CultureInfo(culture);
             Phone.Report = Shown.Add;
             Phone.QuietMs = 100;
@@ -22,21 +29,26 @@ namespace PegSolitaire.Tests
             return data;
         }
 
-        /// <summary>A tap on the middle of a cell of the board's grid (row * 7 + column).</summary>
-        public static void Tap(int cell)
+        public static string PreferencesFile(string data) => Path.Combine(data, "shared_prefs", "PegSolitaire.xml");
+
+        /// <summary>Taps the middle of cells of the board's grid (row * 7 + column).</summary>
+        public static void Tap(params int[] cells)
         {
-            Point p = MainActivity.SetPos(cell);
-            Phone.Tap(p.X + MainActivity.pegWidth / 2, p.Y + MainActivity.pegWidth / 2);
+            foreach (int cell in cells)
+            {
+                Point p = MainActivity.SetPos(cell);
+                Phone.Tap(p.X + MainActivity.pegWidth / 2, p.Y + MainActivity.pegWidth / 2);
+            }
         }
 
-        public static int Pegs()
-        {
-            int pegs = 0;
-            foreach (int hole in MainActivity.emptyList)
-            {
-                pegs += hole >= 0 ? 1 : 0;
-            }
-            return pegs;
-        }
+        public static int Pegs() => MainActivity.emptyList.Count(hole => hole >= 0);
+
+        public static string Status() => Phone.DrawnText.Last();
+
+        public static string Text(string language, int id) => PegSolnls.GetString(id, language);
+
+        /// <summary>The text of each view of the top screen, by id.</summary>
+        public static Dictionary<string, string> Views() =>
+            Phone.Show().Skip(1).Select(line => line.Split(": ", 2)).ToDictionary(pair => pair[0], pair => pair[1]);
     }
 }

@@ -193,17 +193,13 @@ namespace Android.StandIn
         static void Draw()
         {
             dirty = false;
-            View view = Top?.ContentView;
-            if (view == null)
-            {
-                return;
-            }
             Screen ??= new SKBitmap(Width, Height);
             using SKCanvas sk = new SKCanvas(Screen);
-            sk.Clear(SKColors.Black);
+            sk.Clear(SKColors.White);
             Canvas canvas = new Canvas(sk);
-            view.Layout(0, 0, Width, Height);
-            view.Draw(canvas);
+            View view = Top?.ContentView;
+            view?.Layout(0, 0, Width, Height);
+            view?.Draw(canvas);
             DrawnText = canvas.Texts;
         }
 

@@ -34,7 +34,7 @@ namespace Android.Widget
 
     public class TextView : View
     {
-        internal readonly Paint Paint = new Paint { AntiAlias = true, Color = Color.White, TextSize = 36 };
+        internal readonly Paint Paint = new Paint { AntiAlias = true, TextSize = 36 };
 
         public TextView(Context context) : base(context) { }
 
