@@ -129,7 +129,7 @@ namespace Android.Content.Res
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public enum PackageInfoFlags { }
 
@@ -158,7 +158,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { Kitkat = 19, UpsideDownCake = 34 }
+    public enum BuildVersionCodes { UpsideDownCake = 34 }
 
     public static class Build
     {

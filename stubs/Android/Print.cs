@@ -10,7 +10,7 @@ using Android.StandIn;
 
 namespace Android.Print
 {
-    public enum PrintContentType { Document = 0, Photo = 1 }
+    public enum PrintContentType { Document = 0 }
 
     /// <summary>The page: A4, in thousandths of an inch.</summary>
     public class PrintAttributes

@@ -13,7 +13,7 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags { Fullscreen = 0x400, ForceNotFullscreen = 0x800 }
 
-    public enum StatusBarVisibility { Visible = 0, Hidden = 1 }
+    public enum StatusBarVisibility { Visible = 0 }
 
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
 

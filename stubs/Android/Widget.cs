@@ -186,8 +186,7 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int textViewResourceId, T[] objects) { items = objects; }
 
         public int Count => items.Length;
-        public T GetItem(int position) => items[position];
-        object ISpinnerAdapter.GetItem(int position) => items[position];
+        public object GetItem(int position) => items[position];
     }
 
     /// <summary>Shows the selected item of its adapter as a line of text.</summary>
