@@ -19,6 +19,14 @@ using SkiaSharp;
 
 namespace Android.StandIn
 {
+    /// <summary>A command the phone can't carry out, found before it reaches the app.</summary>
+    public class MistakeException : Exception
+    {
+        public MistakeException(string message) : base(message)
+        {
+        }
+    }
+
     public static class Phone
     {
         public static readonly XNamespace AndroidXml = "http://schemas.android.com/apk/res/android";
@@ -211,11 +219,17 @@ namespace Android.StandIn
             Settle();
         }
 
+        /// <summary>A touch goes to the top activity's view; while a dialog shows, it closes the dialog as Back does.</summary>
         public static void Tap(float x, float y) => Do(() =>
         {
+            if (Dialog != null)
+            {
+                Dialog = null;
+                return;
+            }
             View view = Top.ContentView;
-            view.DispatchTouch(new MotionEvent(MotionEventActions.Down, x, y));
-            view.DispatchTouch(new MotionEvent(MotionEventActions.Up, x, y));
+            view?.DispatchTouch(new MotionEvent(MotionEventActions.Down, x, y));
+            view?.DispatchTouch(new MotionEvent(MotionEventActions.Up, x, y));
         });
 
         /// <summary>Back closes a shown dialog, else goes to the top activity.</summary>
@@ -232,32 +246,53 @@ namespace Android.StandIn
         });
 
         /// <summary>Presses the shown dialog's positive (yes) or negative button.</summary>
-        public static void Answer(bool yes) => Do(() =>
+        public static void Answer(bool yes)
         {
-            AlertDialog dialog = Dialog;
-            Dialog = null;
-            (yes ? dialog.PositiveHandler : dialog.NegativeHandler)?.Invoke(dialog, new DialogClickEventArgs(yes ? -1 : -2));
-        });
+            AlertDialog dialog = Dialog ?? throw new MistakeException("no dialog is shown");
+            Do(() =>
+            {
+                Dialog = null;
+                (yes ? dialog.PositiveHandler : dialog.NegativeHandler)?.Invoke(dialog, new DialogClickEventArgs(yes ? -1 : -2));
+            });
+        }
 
-        public static void Click(string id) => Do(() => Top.ContentView.Find(IdOf(id)).PerformClick());
+        public static void Click(string id)
+        {
+            View view = Find(id);
+            Do(() => view.PerformClick());
+        }
 
         /// <summary>Types into a text field, picks a spinner's item, or sets a check box ("true"/"false").</summary>
-        public static void Set(string id, string value) => Do(() =>
+        public static void Set(string id, string value)
         {
-            switch (Top.ContentView.Find(IdOf(id)))
+            View view = Find(id);
+            if (view is Spinner list && !Enumerable.Range(0, list.Adapter.Count).Any(i => list.Adapter.GetItem(i).ToString() == value) || view is CompoundButton && !bool.TryParse(value, out _))
             {
-                case Spinner spinner:
-                    spinner.SetSelection(Enumerable.Range(0, spinner.Adapter.Count).First(i => spinner.Adapter.GetItem(i).ToString() == value));
-                    break;
-                case CompoundButton button:
-                    button.Checked = bool.Parse(value);
-                    break;
-                case TextView text:
-                    text.Text = value;
-                    break;
+                throw new MistakeException("'" + value + "' does not fit " + id);
             }
-            Invalidate();
-        });
+            Do(() =>
+            {
+                switch (view)
+                {
+                    case Spinner spinner:
+                        spinner.SetSelection(Enumerable.Range(0, spinner.Adapter.Count).First(i => spinner.Adapter.GetItem(i).ToString() == value));
+                        break;
+                    case CompoundButton button:
+                        button.Checked = bool.Parse(value);
+                        break;
+                    case TextView text:
+                        text.Text = value;
+                        break;
+                }
+                Invalidate();
+            });
+        }
+
+        static View Find(string id)
+        {
+            int key = resources.FirstOrDefault(r => r.Value.Name == id && r.Value.Kind == "Id").Key;
+            return (key == 0 ? null : Top.ContentView?.Find(key)) ?? throw new MistakeException("no view '" + id + "' on this screen");
+        }
 
         /// <summary>The top activity's title, then the text of each of its views, or what its view drew.</summary>
         public static List<string> Show()

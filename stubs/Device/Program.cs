@@ -33,20 +33,29 @@ try
     while (!Phone.Closed && (line = Console.ReadLine()) != null)
     {
         string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-        switch (words.Length == 0 ? "" : words[0])
+        string Word(int i) => i < words.Length ? words[i] : throw new MistakeException(words[0] + ": a word is missing");
+        float Number(int i) => float.TryParse(Word(i), out float n) ? n : throw new MistakeException(words[0] + ": '" + words[i] + "' is not a number");
+        try
         {
-            case "": break;
-            case "tap": Phone.Tap(float.Parse(words[1]), float.Parse(words[2])); break;
-            case "back": Phone.Back(); break;
-            case "yes": Phone.Answer(true); break;
-            case "no": Phone.Answer(false); break;
-            case "click": Phone.Click(words[1]); break;
-            case "set": Phone.Set(words[1], words.Length > 2 ? words[2] : ""); break;
-            case "show": Phone.Show().ForEach(Console.WriteLine); break;
-            case "screen": Phone.SaveScreen(words[1]); Console.WriteLine("screen: " + words[1]); break;
-            case "wait": Phone.Wait(int.Parse(words[1])); break;
-            case "quit": return 0;
-            default: Console.WriteLine("commands: tap X Y, back, yes, no, click ID, set ID VALUE, show, screen FILE.png, wait MS, quit"); break;
+            switch (words.Length == 0 ? "" : words[0])
+            {
+                case "": break;
+                case "tap": Phone.Tap(Number(1), Number(2)); break;
+                case "back": Phone.Back(); break;
+                case "yes": Phone.Answer(true); break;
+                case "no": Phone.Answer(false); break;
+                case "click": Phone.Click(Word(1)); break;
+                case "set": Phone.Set(Word(1), words.Length > 2 ? words[2] : ""); break;
+                case "show": Phone.Show().ForEach(Console.WriteLine); break;
+                case "screen": Phone.SaveScreen(Word(1)); Console.WriteLine("screen: " + words[1]); break;
+                case "wait": Phone.Wait((int)Number(1)); break;
+                case "quit": return 0;
+                default: Console.WriteLine("commands: tap X Y, back, yes, no, click ID, set ID VALUE, show, screen FILE.png, wait MS, quit"); break;
+            }
+        }
+        catch (MistakeException mistake)
+        {
+            Console.WriteLine(mistake.Message);
         }
     }
     return 0;
