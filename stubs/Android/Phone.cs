@@ -116,12 +116,12 @@ namespace Android.StandIn
 
         public static (string Kind, string Name) ResourceName(int id) => resources[id];
 
-        /// <summary>The id of a resource named as in the app's XML: "@drawable/x", "@+id/x", or an id's bare name.</summary>
+        /// <summary>The id of a resource named as in the app's XML: "@drawable/x", "@+id/x", or an id's bare name; 0 if there is none.</summary>
         public static int IdOf(string name)
         {
             string[] parts = name.TrimStart('@', '+').Split('/');
             string kind = parts.Length == 2 ? parts[0] : "id";
-            return resources.First(r => r.Value.Name == parts[^1] && string.Equals(r.Value.Kind, kind, StringComparison.OrdinalIgnoreCase)).Key;
+            return resources.FirstOrDefault(r => r.Value.Name == parts[^1] && string.Equals(r.Value.Kind, kind, StringComparison.OrdinalIgnoreCase)).Key;
         }
 
         internal static string ResourceFile(int id, string extension)
@@ -266,7 +266,9 @@ namespace Android.StandIn
         public static void Set(string id, string value)
         {
             View view = Find(id);
-            if (view is Spinner list && !Enumerable.Range(0, list.Adapter.Count).Any(i => list.Adapter.GetItem(i).ToString() == value) || view is CompoundButton && !bool.TryParse(value, out _))
+            int item = view is Spinner list ? Enumerable.Range(0, list.Adapter.Count).FirstOrDefault(i => list.Adapter.GetItem(i).ToString() == value, -1) : 0;
+            bool check = false;
+            if (item < 0 || view is CompoundButton && !bool.TryParse(value, out check))
             {
                 throw new MistakeException("'" + value + "' does not fit " + id);
             }
@@ -275,10 +277,10 @@ namespace Android.StandIn
                 switch (view)
                 {
                     case Spinner spinner:
-                        spinner.SetSelection(Enumerable.Range(0, spinner.Adapter.Count).First(i => spinner.Adapter.GetItem(i).ToString() == value));
+                        spinner.SetSelection(item);
                         break;
                     case CompoundButton button:
-                        button.Checked = bool.Parse(value);
+                        button.Checked = check;
                         break;
                     case TextView text:
                         text.Text = value;
@@ -290,7 +292,7 @@ namespace Android.StandIn
 
         static View Find(string id)
         {
-            int key = resources.FirstOrDefault(r => r.Value.Name == id && r.Value.Kind == "Id").Key;
+            int key = IdOf(id);
             return (key == 0 ? null : Top.ContentView?.Find(key)) ?? throw new MistakeException("no view '" + id + "' on this screen");
         }
 
