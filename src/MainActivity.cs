@@ -217,6 +217,11 @@ namespace ZenreZo.Droid
             {
                 column = 6;
             }
+            // Likewise a touch left of a centred board stays in its row.
+            if (column < 0)
+            {
+                column = 0;
+            }
             return row * 7 + column;
         }
 
@@ -905,6 +910,9 @@ namespace ZenreZo.Droid
                     int oldFromHere = fromHere;
                     int oldToThere = toThere;
 
+                    // busy holds until the jumped peg is parked, also for a jump to a chosen
+                    // target, so undo, redo and restart taps are dropped meanwhile.
+                    busy = true;
                     // Board state is updated before any animation, so a redraw during the flight
                     // already sees the new layout.
                     emptyList[fromHere] = -1;
@@ -1184,6 +1192,7 @@ namespace ZenreZo.Droid
                 mBitmap?.Dispose();
 
                 mBitmap = BitmapFactory.DecodeStream(istr);
+                istr.Dispose();
                 int i = mBitmap.GetScaledWidth(canvas);
                 int j = mBitmap.GetScaledHeight(canvas);
 
@@ -1582,10 +1591,12 @@ namespace ZenreZo.Droid
 
             /// <summary>
             /// Empties the undo history one peg at a time, moving parked pegs back into empty holes
-            /// until none is left. Buttons are hidden and busy is set so no input interferes.
+            /// until none is left. Buttons are hidden and busy is set so no input interferes. Like
+            /// undo and redo, it is dropped while busy, as when a jump is still running.
             /// </summary>
             public async void N_restart()
             {
+                if (busy) { return; }
                 ord = 0;
                 empt = 0;
                 restartOn = false;

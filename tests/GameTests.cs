@@ -114,6 +114,21 @@ namespace PegSolitaire.Tests
         }
 
         [Fact]
+        public void RestartTouchedDuringAJumpIsDropped()
+        {
+            if (Fresh.Elsewhere()) return;
+            Play.Start();
+            Play.Tap(24, 10, 15, 29, 24);
+            // A jump to a chosen target, and restart touched while the jumped peg still flies to the ring.
+            Play.Touch(22, 55);
+            Phone.Settle();
+            Assert.Equal(28, Play.Pegs());
+            Assert.Equal(5, MainActivity._undo.Docount());
+            Play.Tap(55);
+            Assert.Equal(33, Play.Pegs());
+        }
+
+        [Fact]
         public void LicenceShowsItsTitleAndText()
         {
             if (Fresh.Elsewhere()) return;

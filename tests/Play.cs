@@ -36,8 +36,18 @@ namespace PegSolitaire.Tests
         {
             foreach (int cell in cells)
             {
+                Touch(cell);
+                Phone.Settle();
+            }
+        }
+
+        /// <summary>Touches cells at once, one after the other, without waiting for the app.</summary>
+        public static void Touch(params int[] cells)
+        {
+            foreach (int cell in cells)
+            {
                 Point p = MainActivity.SetPos(cell);
-                Phone.Tap(p.X + MainActivity.pegWidth / 2, p.Y + MainActivity.pegWidth / 2);
+                Phone.Touch(p.X + MainActivity.pegWidth / 2, p.Y + MainActivity.pegWidth / 2);
             }
         }
 

@@ -219,8 +219,18 @@ namespace Android.StandIn
             Settle();
         }
 
-        /// <summary>A touch goes to the top activity's view; while a dialog shows, it closes the dialog as Back does.</summary>
-        public static void Tap(float x, float y) => Do(() =>
+        /// <summary>A touch, then the app settles.</summary>
+        public static void Tap(float x, float y)
+        {
+            Touch(x, y);
+            Settle();
+        }
+
+        /// <summary>
+        /// A touch that goes in at once, as a finger does while the app is still busy. It goes to
+        /// the top activity's view; while a dialog shows, it closes the dialog as Back does.
+        /// </summary>
+        public static void Touch(float x, float y) => Post(() =>
         {
             if (Dialog != null)
             {
