@@ -19,7 +19,7 @@ namespace ZenreZo.Droid
             Window.ClearFlags(WindowManagerFlags.ForceNotFullscreen);
 
             this.Title = PegSolnls.GetString(191, PegSolnls.curLanguage);
-            string txet = "";
+            string text = "";
             // Concatenates string entries 117 to 136. Entries equal to a single space are skipped.
             for (int z = 0; z < 20; z++)
             {
@@ -28,15 +28,15 @@ namespace ZenreZo.Droid
                     continue;
                 }
 
-                txet += PegSolnls.GetString(117 + z, PegSolnls.curLanguage);
+                text += PegSolnls.GetString(117 + z, PegSolnls.curLanguage);
                 // When not on mobile, a line break follows the entry at z == 8, the ninth entry,
                 // unless that entry was skipped.
                 if (!MainActivity.set.IsMobile && z == 8)
                 {
-                    txet += "\n";
+                    text += "\n";
                 }
             }
-            FindViewById<TextView>(Resource.Id.HelpText).Text = txet;
+            FindViewById<TextView>(Resource.Id.HelpText).Text = text;
         }
     };
 };
