@@ -21,7 +21,7 @@ namespace ZenreZo.Droid
         /// Empty string when the package reports no version name, so the Version label is blank
         /// rather than showing the prefix alone.
         /// </summary>
-        public string MyVersion2
+        public string MyVersion
         {
             get
             {
@@ -30,7 +30,7 @@ namespace ZenreZo.Droid
                 var version = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
                 if (version != null)
                 {
-                    result = "Peg-Solitaire version: " + version.ToString();
+                    result = "Peg-Solitaire version: " + version;
                 }
                 return result;
             }
@@ -54,7 +54,7 @@ namespace ZenreZo.Droid
                 this.Title = PegSolnls.GetString(0, PegSolnls.curLanguage);
                 ImageButton printButton = FindViewById<ImageButton>(Resource.Id.printButton);
                 ImageButton cancelButton = FindViewById<ImageButton>(Resource.Id.cancelButton);
-                printButton.Click += ButtonClicked;
+                printButton.Click += PrintButtonClicked;
                 cancelButton.Click += CancelButtonClicked;
 
                 // Display the last move in the print window...
@@ -106,7 +106,7 @@ namespace ZenreZo.Droid
                         FindViewById<TextView>(Resource.Id.l7).Text =
                             string.Format("    {0} {1} {2}    ",
                                 MainActivity.emptyList[44] > -1 ? 'O' : '.', MainActivity.emptyList[45] > -1 ? 'O' : '.', MainActivity.emptyList[46] > -1 ? 'O' : '.');
-                        FindViewById<TextView>(Resource.Id.Version).Text = MyVersion2;
+                        FindViewById<TextView>(Resource.Id.Version).Text = MyVersion;
 
                         // Any exception while formatting the time is swallowed. The caption then
                         // keeps its layout text and date stays null.
@@ -138,24 +138,24 @@ namespace ZenreZo.Droid
             int Count = MainActivity._undo.Docount();
             int max = Count * 3;
             char[] list = new char[max];
-            int n2, n3;
+            int slot, index;
 
             // Prefill with blanks so unused slots print as spaces rather than NUL chars.
-            for (n2 = 0; n2 < max; n2++)
+            for (slot = 0; slot < max; slot++)
             {
-                list[n2] = ' ';
+                list[slot] = ' ';
             }
 
-            n2 = 0;
-            for (n3 = 1; n3 < Count; n3++)
+            slot = 0;
+            for (index = 1; index < Count; index++)
             {
-                // Take followed by Insert at the same index reads node n3 and leaves the list
+                // Take followed by Insert at the same index reads the node at index and leaves the list
                 // order unchanged.
-                Move u = MainActivity._undo.Take(n3);
-                MainActivity._undo.Insert(n3, u);
-                list[n2++] = Ord2Loc(u.from);
-                list[n2++] = Ord2Loc(u.to);
-                list[n2++] = ' ';
+                Move u = MainActivity._undo.Take(index);
+                MainActivity._undo.Insert(index, u);
+                list[slot++] = Ord2Loc(u.from);
+                list[slot++] = Ord2Loc(u.to);
+                list[slot++] = ' ';
             }
             return new string(list);
         }
@@ -167,24 +167,24 @@ namespace ZenreZo.Droid
         private string GetRemainings()
         {
             int status;
-            int n = 99;
-            char[] list = new char[n];
-            int n2, n3;
+            int size = 99;
+            char[] list = new char[size];
+            int cell, slot;
 
-            for (n2 = 0; n2 < n; n2++)
+            for (slot = 0; slot < size; slot++)
             {
-                list[n2] = ' ';
+                list[slot] = ' ';
             }
 
-            n3 = 0;
+            slot = 0;
 
-            for (n2 = 0; n2 < 49; n2++)
+            for (cell = 0; cell < 49; cell++)
             {
-                status = MainActivity.emptyList[n2];
+                status = MainActivity.emptyList[cell];
                 if ((status != (-2)) && (status != (-1)))                   // Game board position is used
                 {
-                    list[n3++] = Ord2Loc(n2);
-                    list[n3++] = ' ';
+                    list[slot++] = Ord2Loc(cell);
+                    list[slot++] = ' ';
                 }
             }
             return new string(list);
@@ -215,7 +215,7 @@ namespace ZenreZo.Droid
         /// Prints the svPrint LinearLayout through MyPrintDocumentAdapter. The job name is the app
         /// name plus " Document".
         /// </summary>
-        void ButtonClicked(object sender, EventArgs eventArgs)
+        void PrintButtonClicked(object sender, EventArgs eventArgs)
         {
             Context context = BaseContext;
 
