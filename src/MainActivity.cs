@@ -312,8 +312,8 @@ namespace ZenreZo.Droid
             [System.Obsolete]
             public GameView(Context context) : base(context)
             {
-                // The value 1 matches the low-profile system UI flag, which dims the system bars.
-                SystemUiVisibility = (StatusBarVisibility)1;
+                // Low profile dims the system bars.
+                SystemUiVisibility = (StatusBarVisibility)SystemUiFlags.LowProfile;
 
                 Focusable = true;
                 Touch += Touched;
@@ -445,7 +445,7 @@ namespace ZenreZo.Droid
                 istr = this.Resources.OpenRawResource(Resource.Drawable.but_force_close); mButton[4] = BitmapFactory.DecodeStream(istr);
                 // Images 5 to 7 are loaded only on API 19 and up. Drawing image 5 is guarded by
                 // the same check.
-                if ((int)Build.VERSION.SdkInt >= 19)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 {
                     istr = this.Resources.OpenRawResource(Resource.Drawable.but_camera); mButton[5] = BitmapFactory.DecodeStream(istr);
                     istr = this.Resources.OpenRawResource(Resource.Drawable.but_restart); mButton[6] = BitmapFactory.DecodeStream(istr);
@@ -493,7 +493,7 @@ namespace ZenreZo.Droid
                                 break;
 
                             case 1:
-                                if ((int)Build.VERSION.SdkInt >= 19)
+                                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                                 {
                                     Context.StartActivity(typeof(Print));
                                 }
@@ -537,7 +537,7 @@ namespace ZenreZo.Droid
                                 break;
 
                             case 50:
-                                if ((int)Build.VERSION.SdkInt >= 19)
+                                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                                 {
                                     Context.StartActivity(typeof(Print));
                                 }
@@ -1466,7 +1466,7 @@ namespace ZenreZo.Droid
                     p.Dispose();
                 }
 
-                if ((int)Build.VERSION.SdkInt >= 19)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 {
                     if (bBitmap6 == null)
                     {

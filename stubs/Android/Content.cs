@@ -158,7 +158,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { UpsideDownCake = 34 }
+    public enum BuildVersionCodes { Kitkat = 19, UpsideDownCake = 34 }
 
     public static class Build
     {

@@ -15,6 +15,9 @@ namespace Android.Views
 
     public enum StatusBarVisibility { Visible = 0 }
 
+    [Flags]
+    public enum SystemUiFlags { LowProfile = 1 }
+
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
 
     public class Window
