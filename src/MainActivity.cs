@@ -100,8 +100,7 @@ namespace ZenreZo.Droid
             // it runs.
             CheckLang();
             set.english = prefs.GetBoolean("english", true);
-            string language = prefs.GetString("language", "EN");
-            set.language = language;
+            set.language = prefs.GetString("language", "EN");
             set.duration = prefs.GetInt("duration", 500);
 
             myView = new GameView(this);
@@ -204,13 +203,11 @@ namespace ZenreZo.Droid
         public static int GetPos(float x, float y)
         {
             int column;
-            int top = 0;
-            int left = 0;
             x -= GameOffset;
-            int row = (int)((y - top) / (displayWidth / 7));
+            int row = (int)(y / (displayWidth / 7));
             // Example: displayWidth 720 gives 102-pixel cells (integer division), so x = 300 is
             // column 2 and y = 250 is row 2, cell 16.
-            column = (int)((x - left) / (displayWidth / 7));
+            column = (int)(x / (displayWidth / 7));
             // Column is clamped to 6 so a touch in the leftover pixels right of the last full cell
             // does not wrap into the next row.
             if (column > 6)
@@ -619,21 +616,20 @@ namespace ZenreZo.Droid
             /// Re-parks the jumped peg. Its cell is the midpoint of from and to, found from a
             /// difference of 2 (horizontal) or 14 (vertical). For example from 17 to 31 gives 24.
             /// </summary>
-            async Task Redo_remove(object m)
+            async Task Redo_remove(Move m)
             {
-                Move myM = (Move)m;
                 int parkRestore = -1;
 
-                if (myM.from - myM.to == 2) { parkRestore = myM.from - 1; }
-                if (myM.to - myM.from == 2) { parkRestore = myM.to - 1; }
-                if (myM.from - myM.to == 14) { parkRestore = myM.from - 7; }
-                if (myM.to - myM.from == 14) { parkRestore = myM.to - 7; }
+                if (m.from - m.to == 2) { parkRestore = m.from - 1; }
+                if (m.to - m.from == 2) { parkRestore = m.to - 1; }
+                if (m.from - m.to == 14) { parkRestore = m.from - 7; }
+                if (m.to - m.from == 14) { parkRestore = m.to - 7; }
 
                 // The target 6 is Move_Tile's code for the parking ring.
-                await Move_Tile(parkRestore, 6, myM.parkPeg);
+                await Move_Tile(parkRestore, 6, m.parkPeg);
 
                 emptyList[parkRestore] = -1;
-                myBoard[myM.parkPeg].pegPosition = -2;
+                myBoard[m.parkPeg].pegPosition = -2;
 
                 busy = false;
             }
@@ -703,15 +699,13 @@ namespace ZenreZo.Droid
                 }
             }
 
-            async Task Undo_jump(object m)
+            async Task Undo_jump(Move m)
             {
-                Move myM = (Move)m;
+                await Move_Tile(m.to, m.from, m.jumpPeg);
 
-                await Move_Tile(myM.to, myM.from, myM.jumpPeg);
-
-                emptyList[myM.to] = -1;
-                emptyList[myM.from] = myM.jumpPeg;
-                myBoard[myM.jumpPeg].pegPosition = myM.from;
+                emptyList[m.to] = -1;
+                emptyList[m.from] = m.jumpPeg;
+                myBoard[m.jumpPeg].pegPosition = m.from;
                 busy = false;
             }  
 
@@ -791,10 +785,9 @@ namespace ZenreZo.Droid
                     {
                         busy = false;
                         int mpos = myBoard[Ordinal].pegPosition;
-                        int tpos = myBoard[Ordinal].pegPosition;
                         emptyList[myBoard[Ordinal].pegPosition] = -1;
                         myBoard[Ordinal].pegPosition = -2;
-                        await Move_Tile(tpos, -2, Ordinal);
+                        await Move_Tile(mpos, -2, Ordinal);
                         // The opening move is stored with its parking slot in the "to" field and 0
                         // as jumpPeg; Doundo and Doredo recognise it by that 0.
                         Move m = new Move(mpos, myBoard[Ordinal].pegParking, 0, Ordinal);
@@ -907,8 +900,6 @@ namespace ZenreZo.Droid
                 {
                     int currentX2;
                     int currentY2;
-                    int oldFromHere = fromHere;
-                    int oldToThere = toThere;
 
                     // busy holds until the jumped peg is parked, also for a jump to a chosen
                     // target, so undo, redo and restart taps are dropped meanwhile.
@@ -951,18 +942,13 @@ namespace ZenreZo.Droid
                     // A new move makes the redo history invalid.
                     while (_redo.Docount() != 0) { _redo.RemoveFirst(); }
                     redoOn = false;
-                    // Takes the just-appended move off and puts it back, leaving _undo unchanged,
-                    // only to read its parkPeg.
-                    Move mm = _undo.Take(_undo.Docount() - 1);
-                    _undo.Append(mm);
-
                     // Not awaited; the jumped peg starts leaving duration / 3 later while the
                     // jumper is still moving.
-                    Move_Tile(oldFromHere, oldToThere, peg);
+                    Move_Tile(fromHere, toThere, peg);
 
                     await Task.Delay(set.duration / 3);
 
-                    lastpark = mm.parkPeg;
+                    lastpark = m.parkPeg;
 
                     await Remove(pegtoremove);
                 }
@@ -975,20 +961,18 @@ namespace ZenreZo.Droid
             /// </summary>
             async Task Remove(int tilePos)
             {
-                int pego = emptyList[tilePos];
+                int peg = emptyList[tilePos];
 
-                if (pego == -1)
+                if (peg == -1)
                 {
                     return;
                 }
-                int here = tilePos;
-                int xthere = -2;
 
                 await Task.Delay(set.duration / 5);
 
-                await Move_Tile(here, xthere, pego);
+                await Move_Tile(tilePos, -2, peg);
 
-                myBoard[pego].pegPosition = -2;
+                myBoard[peg].pegPosition = -2;
                 emptyList[tilePos] = -1;
 
                 busy = false;
@@ -1205,10 +1189,9 @@ namespace ZenreZo.Droid
                 }
                 rBitmap = Bitmap.CreateBitmap(mBitmap, 0, 0, i, j, matrix, false);
 
-                float left = 0f;
                 tPaint.Alpha = 125;
 
-                canvas.DrawBitmap(rBitmap, GameOffset, left, mPaint);
+                canvas.DrawBitmap(rBitmap, GameOffset, 0, mPaint);
 
                 i = shad.GetScaledWidth(canvas);
                 j = shad.GetScaledHeight(canvas);
@@ -1221,7 +1204,7 @@ namespace ZenreZo.Droid
                 }
 
                 Matrix matrix2 = new Matrix();
-                scalewidth = (float)(pegWidth / 100.0f);
+                scalewidth = pegWidth / 100.0f;
                 matrix2.PostScale(scalewidth, scalewidth);
 
                 if (sBitmap == null)
