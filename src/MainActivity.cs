@@ -294,12 +294,12 @@ namespace ZenreZo.Droid
             Bitmap mBitmap;
             Bitmap rBitmap;
             Bitmap sBitmap;
-            Bitmap bBitmap1;
-            Bitmap bBitmap2;
-            Bitmap bBitmap3;
-            Bitmap bBitmap4;
-            Bitmap bBitmap5;
-            Bitmap bBitmap6;
+            Bitmap restartBitmap;
+            Bitmap licenseBitmap;
+            Bitmap redoBitmap;
+            Bitmap undoBitmap;
+            Bitmap setupBitmap;
+            Bitmap printBitmap;
             static bool initDone;
 
             public int ord;
@@ -898,8 +898,8 @@ namespace ZenreZo.Droid
 
                 if (((currentX == hereX) && (currentY == hereY + 2)) || ((currentX == hereX) && (currentY == hereY - 2)) || ((currentY == hereY) && (currentX == hereX + 2)) || ((currentY == hereY) && (currentX == hereX - 2)))
                 {
-                    int currentX2;
-                    int currentY2;
+                    int middleX;
+                    int middleY;
 
                     // busy holds until the jumped peg is parked, also for a jump to a chosen
                     // target, so undo, redo and restart taps are dropped meanwhile.
@@ -914,26 +914,26 @@ namespace ZenreZo.Droid
                     {
                         if (hereY > currentY)
                         {
-                            currentX2 = hereX;
-                            currentY2 = currentY + 1;
+                            middleX = hereX;
+                            middleY = currentY + 1;
                         }
                         else
                         {
-                            currentX2 = hereX; currentY2 = currentY - 1;
+                            middleX = hereX; middleY = currentY - 1;
                         }
                     }
                     else
                     {
                         if (hereX > currentX)
                         {
-                            currentY2 = hereY; currentX2 = currentX + 1;
+                            middleY = hereY; middleX = currentX + 1;
                         }
                         else
                         {
-                            currentY2 = hereY; currentX2 = currentX - 1;
+                            middleY = hereY; middleX = currentX - 1;
                         }
                     }
-                    int pegtoremove = (currentY2 * 7) + currentX2;
+                    int pegtoremove = (middleY * 7) + middleX;
                     // The fourth argument is the ordinal of the jumped peg, which Doundo and
                     // Doredo later treat as parkPeg.
                     Move m = new Move(fromHere, toThere, peg, emptyList[pegtoremove]);
@@ -1124,7 +1124,7 @@ namespace ZenreZo.Droid
                     CanvasChange = false;
                 }
 
-                Matrix matrix = new Matrix();
+                Matrix boardMatrix = new Matrix();
 
                 // Buttons move into the corner cells when the width is at least the height minus a
                 // button row, which is landscape or near-square.
@@ -1160,7 +1160,7 @@ namespace ZenreZo.Droid
                     GameOffset = (dm.WidthPixels - (pegWidth * divisor)) / 2;
                 }
 
-                matrix.PostScale(scalewidth, scalewidth);
+                boardMatrix.PostScale(scalewidth, scalewidth);
 
                 System.IO.Stream istr;
 
@@ -1187,7 +1187,7 @@ namespace ZenreZo.Droid
                 {
                     i = j = 360;
                 }
-                rBitmap = Bitmap.CreateBitmap(mBitmap, 0, 0, i, j, matrix, false);
+                rBitmap = Bitmap.CreateBitmap(mBitmap, 0, 0, i, j, boardMatrix, false);
 
                 tPaint.Alpha = 125;
 
@@ -1203,13 +1203,13 @@ namespace ZenreZo.Droid
                     i = j = 100;
                 }
 
-                Matrix matrix2 = new Matrix();
+                Matrix pegMatrix = new Matrix();
                 scalewidth = pegWidth / 100.0f;
-                matrix2.PostScale(scalewidth, scalewidth);
+                pegMatrix.PostScale(scalewidth, scalewidth);
 
                 if (sBitmap == null)
                 {
-                    sBitmap = Bitmap.CreateBitmap(shad, 0, 0, i, j, matrix2, false);
+                    sBitmap = Bitmap.CreateBitmap(shad, 0, 0, i, j, pegMatrix, false);
                 }
 
                 // Highlights targets only when there are two or more. A single target is jumped to
@@ -1266,7 +1266,7 @@ namespace ZenreZo.Droid
                     {
                         if (myBoard[ord].peg == null)
                         {
-                            myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, matrix2, false);
+                            myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, pegMatrix, false);
                             // When ballsChanged is set, only the bitmaps are replaced and the
                             // peg's position and parking slot are kept.
                             if (!ballsChanged)
@@ -1287,9 +1287,9 @@ namespace ZenreZo.Droid
                             if (CanvasChange)
                             {
                                 myBoard[ord].peg.Dispose();
-                                myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, matrix2, false);
+                                myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, pegMatrix, false);
                                 sBitmap?.Dispose();
-                                sBitmap = Bitmap.CreateBitmap(shad, 0, 0, i, j, matrix2, false);
+                                sBitmap = Bitmap.CreateBitmap(shad, 0, 0, i, j, pegMatrix, false);
                                 if (!ballsChanged)
                                 {
                                     myBoard[ord].pegParking = PCount++;
@@ -1332,7 +1332,7 @@ namespace ZenreZo.Droid
                     {
                         if (myBoard[ord].peg == null)
                         {
-                            myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, matrix2, false);
+                            myBoard[ord].peg = Bitmap.CreateBitmap(balls[ballindex[PCount]], 0, 0, i, j, pegMatrix, false);
                             myBoard[ord].pegPosition = ord;
                             myBoard[ord].pegParking = PCount++;
                             myBoard[ord].pegOrdinal = ord;
@@ -1357,9 +1357,9 @@ namespace ZenreZo.Droid
                     }
                 }
 
-                if (bBitmap1 == null)
+                if (restartBitmap == null)
                 {
-                    bBitmap1 = Bitmap.CreateBitmap(mButton[0], 0, 0, i, j, matrix2, false);
+                    restartBitmap = Bitmap.CreateBitmap(mButton[0], 0, 0, i, j, pegMatrix, false);
                 }
 
                 if (restartOn == true)
@@ -1372,13 +1372,13 @@ namespace ZenreZo.Droid
                     {
                         p = SetPos(55);
                     }
-                    canvas.DrawBitmap(bBitmap1, p.X, p.Y, mPaint);
+                    canvas.DrawBitmap(restartBitmap, p.X, p.Y, mPaint);
                     p.Dispose();
                 }
 
-                if (bBitmap2 == null)
+                if (licenseBitmap == null)
                 {
-                    bBitmap2 = Bitmap.CreateBitmap(mButton[1], 0, 0, i, j, matrix2, false);
+                    licenseBitmap = Bitmap.CreateBitmap(mButton[1], 0, 0, i, j, pegMatrix, false);
                 }
 
                 if (moveButtons)
@@ -1389,12 +1389,12 @@ namespace ZenreZo.Droid
                 {
                     p = SetPos(54);
                 }
-                canvas.DrawBitmap(bBitmap2, p.X, p.Y, mPaint);
+                canvas.DrawBitmap(licenseBitmap, p.X, p.Y, mPaint);
                 p.Dispose();
 
-                if (bBitmap3 == null)
+                if (redoBitmap == null)
                 {
-                    bBitmap3 = Bitmap.CreateBitmap(mButton[2], 0, 0, i, j, matrix2, false);
+                    redoBitmap = Bitmap.CreateBitmap(mButton[2], 0, 0, i, j, pegMatrix, false);
                 }
 
                 if (redoOn == true)
@@ -1407,13 +1407,13 @@ namespace ZenreZo.Droid
                     {
                         p = SetPos(53);
                     }
-                    canvas.DrawBitmap(bBitmap3, p.X, p.Y, mPaint);
+                    canvas.DrawBitmap(redoBitmap, p.X, p.Y, mPaint);
                     p.Dispose();
                 }
 
-                if (bBitmap4 == null)
+                if (undoBitmap == null)
                 {
-                    bBitmap4 = Bitmap.CreateBitmap(mButton[3], 0, 0, i, j, matrix2, false);
+                    undoBitmap = Bitmap.CreateBitmap(mButton[3], 0, 0, i, j, pegMatrix, false);
                 }
 
                 if (undoOn == true)
@@ -1426,13 +1426,13 @@ namespace ZenreZo.Droid
                     {
                         p = SetPos(51);
                     }
-                    canvas.DrawBitmap(bBitmap4, p.X, p.Y, mPaint);
+                    canvas.DrawBitmap(undoBitmap, p.X, p.Y, mPaint);
                     p.Dispose();
                 }
 
-                if (bBitmap5 == null)
+                if (setupBitmap == null)
                 {
-                    bBitmap5 = Bitmap.CreateBitmap(mButton[4], 0, 0, i, j, matrix2, false);
+                    setupBitmap = Bitmap.CreateBitmap(mButton[4], 0, 0, i, j, pegMatrix, false);
                 }
 
                 if (menuOn == true)
@@ -1445,15 +1445,15 @@ namespace ZenreZo.Droid
                     {
                         p = SetPos(49);
                     }
-                    canvas.DrawBitmap(bBitmap5, p.X, p.Y, mPaint);
+                    canvas.DrawBitmap(setupBitmap, p.X, p.Y, mPaint);
                     p.Dispose();
                 }
 
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 {
-                    if (bBitmap6 == null)
+                    if (printBitmap == null)
                     {
-                        bBitmap6 = Bitmap.CreateBitmap(mButton[5], 0, 0, i, j, matrix2, false);
+                        printBitmap = Bitmap.CreateBitmap(mButton[5], 0, 0, i, j, pegMatrix, false);
                     }
 
                     if (moveButtons)
@@ -1464,7 +1464,7 @@ namespace ZenreZo.Droid
                     {
                         p = SetPos(50);
                     }
-                    canvas.DrawBitmap(bBitmap6, p.X, p.Y, mPaint);
+                    canvas.DrawBitmap(printBitmap, p.X, p.Y, mPaint);
                     p.Dispose();
                 }
 
@@ -1508,7 +1508,7 @@ namespace ZenreZo.Droid
 
                 canvas.DrawText(aText, 10 + GameOffset, p.Y + 10, msgPaint);
                 p.Dispose();
-                matrix2.Dispose();
+                pegMatrix.Dispose();
             }
 
             /// <summary>
