@@ -569,8 +569,8 @@ namespace ZenreZo.Droid
             }
 
             /// <summary>
-            /// Redo takes the oldest entry from the front of _redo, the reverse of how Doundo
-            /// inserts, and appends it back onto _undo. busy stays set until the animations finish,
+            /// Redo takes the most recently undone move from the front of _redo, where Doundo
+            /// inserts it, and appends it back onto _undo. busy stays set until the animations finish,
             /// so taps made in the meantime are dropped.
             /// </summary>
             private async void Doredo()
