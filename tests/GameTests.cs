@@ -6,7 +6,7 @@ using ZenreZo.Droid;
 
 namespace PegSolitaire.Tests
 {
-    /// <summary>The game played through the stand-in phone, one job a test.</summary>
+    /// <summary>The game played through the stand-in phone, one test for each thing it does.</summary>
     public class GameTests
     {
         [Fact]
