@@ -13,7 +13,7 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags { Fullscreen = 0x400, ForceNotFullscreen = 0x800 }
 
-    public enum StatusBarVisibility { Visible = 0 }
+    public enum StatusBarVisibility { }
 
     [Flags]
     public enum SystemUiFlags { LowProfile = 1 }
